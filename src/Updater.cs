@@ -18,7 +18,8 @@ namespace FenraLio {
         public long   Size;
     }
     public static class Updater {
-        const string Site = "https://apps-host.example";
+        // FENRALIO_SITE points the updater at another server, such as a test one on this machine.
+        static readonly string Site = Environment.GetEnvironmentVariable("FENRALIO_SITE") ?? "https://apps-host.example";
         const string Slug = "fenralio";
 
         // Sürüm → sayısal kod (major*10000 + minor*100 + patch)
