@@ -11,6 +11,8 @@ public class EngineTests {
     const uint Ctrl = 0x11, Shift = 0x10, Win = 0x5B, N = 0x4E, F23 = 0x86;
 
     public EngineTests() {
+        // The actions run on pool threads; enough of them that a sleeping test delays none.
+        ThreadPool.SetMinThreads(8, 8);
         Helpers.FreshSettings();
         Engine.Start();
         Stub.StubWindow("Notepad", Process.GetCurrentProcess().Id);
@@ -73,7 +75,8 @@ public class EngineTests {
         Assert.Equal(new[] { "unicode U+00E7 down", "unicode U+00E7 up", "vk 0x0D down", "vk 0x0D up", "unicode U+0041 down", "unicode U+0041 up" }, Stub.WaitSent(6));
         Stub.ClearLog();
         Assert.True(Stub.Press('Q')); Assert.True(Stub.Release('Q'));
-        Assert.Empty(Stub.WaitSent(1));
+        Thread.Sleep(300);
+        Assert.Empty(Stub.Sent());
     }
 
     [Fact]
