@@ -65,6 +65,26 @@ public class CaptureBoxTests {
     }
 }
 
+public class RuleDialogTests {
+    [Fact]
+    public void TheDialogWarnsOfProtectedKeysAndReturnsTheEditedCopy() {
+        Helpers.FreshSettings();
+        var original = new Rule { Vk = 'L', Mods = Modifiers.Win };
+        using (var d = new RuleDialog(original, true)) {
+            Assert.Contains(Helpers.All(d).OfType<Label>(), l => l.Text == "Win+L Windows tarafından korunuyor, değiştirilemez.");
+            Helpers.Find<CaptureBox>(d, c => true).Set('J', Modifiers.Ctrl);
+            Helpers.Find<ComboBox>(d, c => c.Items.Count == 3).SelectedIndex = 1;
+            var type = Helpers.Find<ComboBox>(d, c => c.Items.Contains("Metin yaz"));
+            type.SelectedIndex = type.Items.IndexOf("Hiçbir şey yapma (tuşu kapat)");
+            Helpers.Click(Helpers.Find<Button>(d, b => b.Text == "Kaydet"));
+            Assert.Equal(DialogResult.OK, d.DialogResult);
+            Assert.Equal(new object[] { 'J' * 1, Modifiers.Ctrl, "masaustu", "engelle", original.Id },
+                new object[] { d.Result.Vk, d.Result.Mods, d.Result.Condition, d.Result.ActionType, d.Result.Id });
+            Assert.Equal('L', original.Vk);
+        }
+    }
+}
+
 public class KeyboardTabTests {
     [Fact]
     public void ClickingAKeyEditsItsRuleOrMakesOne() {
@@ -102,6 +122,27 @@ public class MainFormTests {
             var row = rules.Items.Cast<ListViewItem>().Single();
             Assert.Equal(new[] { "Win+E", "Her yerde", "Hiçbir şey yapmaz", "kapalı" }, row.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));
         }
+    }
+
+    [Fact]
+    public void TheWindowsShortcutsAreSearched() {
+        Helpers.FreshSettings();
+        using (var form = new MainForm()) {
+            var wins = Helpers.Find<ListView>(form, l => l.Columns.Count == 4 && l.Columns[2].Text == "Bölüm");
+            Helpers.Find<TextBox>(form, t => t.Width == 260).Text = "PANO";
+            var shown = wins.Items.Cast<ListViewItem>().Select(i => i.Text).ToList();
+            Assert.Contains("Win+V", shown);
+            Assert.All(wins.Items.Cast<ListViewItem>(), i => Assert.Contains("pano", (i.Text + i.SubItems[1].Text).ToLowerInvariant()));
+        }
+    }
+
+    [Fact]
+    public void PausingIsKeptInTheSettings() {
+        Helpers.FreshSettings();
+        using (var form = new MainForm())
+            Helpers.Find<CheckBox>(form, c => c.Text == "Tüm kısayollarımı geçici olarak durdur").Checked = true;
+        Assert.True(Engine.S.Paused);
+        Assert.True(Settings.Load().Paused);
     }
 
     [Fact]
