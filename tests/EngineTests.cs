@@ -13,6 +13,14 @@ public class EngineTests {
     public EngineTests() {
         // The actions run on pool threads; enough of them that a sleeping test delays none.
         ThreadPool.SetMinThreads(8, 8);
+        // They also release the modifiers held when they run: let the previous test's finish.
+        int max, io, free;
+        ThreadPool.GetMaxThreads(out max, out io);
+        for (int i = 0; i < 100; i++) {
+            Thread.Sleep(20);
+            ThreadPool.GetAvailableThreads(out free, out io);
+            if (max - free <= (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0)) break;
+        }
         Helpers.FreshSettings();
         Engine.Start();
         Stub.StubWindow("Notepad", Process.GetCurrentProcess().Id);
