@@ -50,7 +50,7 @@ namespace FenraLio {
 
         static HookProc proc;      // kept here so the collector never frees the hook's delegate
         static IntPtr hook;
-        static int held;           // Modifiers bits of the modifier keys now down
+        static int heldMods;       // Modifiers bits of the modifier keys now down
         static readonly HashSet<int> swallowed = new HashSet<int>();
 
         public static void Start() {
@@ -82,7 +82,7 @@ namespace FenraLio {
             bool down = msg == WM_KEYDOWN || msg == WM_SYSKEYDOWN;
             int bit = ModBit(vk);
             if (bit != 0) {
-                held = down ? held | bit : held & ~bit;
+                heldMods = down ? heldMods | bit : heldMods & ~bit;
                 return CallNextHookEx(hook, nCode, wParam, lParam);
             }
             if (!down) return swallowed.Remove(vk) ? (IntPtr)1 : CallNextHookEx(hook, nCode, wParam, lParam);
@@ -93,7 +93,7 @@ namespace FenraLio {
                 if (!S.Paused && S.Copilot.ActionType != "varsayilan") r = S.Copilot;
             } else if (!S.Paused) {
                 // "Listede üstteki çalışır": the first matching rule wins.
-                r = S.Rules.FirstOrDefault(x => x.Enabled && x.Vk == vk && x.Mods == held && Holds(x));
+                r = S.Rules.FirstOrDefault(x => x.Enabled && x.Vk == vk && x.Mods == heldMods && Holds(x));
                 if (r != null && r.ActionType == "varsayilan") r = null;
             }
             if (r == null) return CallNextHookEx(hook, nCode, wParam, lParam);
@@ -158,7 +158,7 @@ namespace FenraLio {
         /// </summary>
         public static void Run(Rule r, bool held) {
             if (held) {
-                int m = Engine.held;
+                int m = heldMods;
                 var l = new List<INPUT>();
                 if ((m & Modifiers.Win) != 0) { l.Add(Key(0x11, true)); l.Add(Key(0x11, false)); l.Add(Key(0x5B, false)); }
                 else if ((m & Modifiers.Ctrl) != 0) l.Add(Key(0x11, false));

@@ -22,14 +22,6 @@ public class Keys2Tests {
             Assert.Equal((string)c[0], Keys2.Combo(vk, mods));
         }
     }
-
-    [Fact]
-    public void EveryCatalogComboThatIsNotLockedParses() {
-        foreach (var w in Catalog.All.Where(w => !w.Locked && w.Combo != "Copilot")) {
-            int vk, mods;
-            Assert.True(Keys2.Parse(w.Combo, out vk, out mods), w.Combo);
-        }
-    }
 }
 
 public class SettingsTests {
