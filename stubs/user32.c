@@ -53,6 +53,14 @@ void StubWindow(const char *cls, int pid) {
     window_pid = pid;
 }
 
+/* The hook runs on a short-lived thread for each key: a thread that has entered the program counts
+ * as one of Mono's own, which it waits for at exit, so the long-lived reader never enters it. */
+static void *key_thread(void *arg) {
+    unsigned *key = arg;
+    StubKey(key[0], key[1]);
+    return NULL;
+}
+
 /* Reads "down VK", "up VK" and "window CLASS PID" lines; a FIFO ends at each writer's close, so
  * the file is opened again. */
 static void *reader(void *arg) {
@@ -67,7 +75,9 @@ static void *reader(void *arg) {
             if (sscanf(line, "%255s", word) != 1) continue;
             char *rest = line + strspn(line, " \t") + strlen(word);
             unsigned vk = (unsigned)strtoul(rest, NULL, 0);
-            if (!strcmp(word, "down") || !strcmp(word, "up")) StubKey(vk, !strcmp(word, "down"));
+            unsigned key[2] = { vk, !strcmp(word, "down") };
+            pthread_t t;
+            if ((key[1] || !strcmp(word, "up")) && !pthread_create(&t, NULL, key_thread, key)) pthread_join(t, NULL);
         }
         fclose(f);
     }
