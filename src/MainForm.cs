@@ -56,8 +56,8 @@ namespace FenraLio {
             KeyPreview = true;
             // KeyPreview lets the form see every key before the focused control, so the keyboard
             // tab can light up keys no matter which child control has focus.
-            KeyDown += (s, e) => { if (tabs.SelectedTab == kbTab) kbTab.KeyEvent(e.KeyValue, true); };
-            KeyUp += (s, e) => { if (tabs.SelectedTab == kbTab) kbTab.KeyEvent(e.KeyValue, false); };
+            KeyDown += (s, e) => { if (tabs.SelectedTab == kbTab) kbTab.KeyEvent((int)e.KeyCode, true); };
+            KeyUp += (s, e) => { if (tabs.SelectedTab == kbTab) kbTab.KeyEvent((int)e.KeyCode, false); };
             // Losing focus means key-up events may never arrive, so pressed keys are cleared to
             // avoid keys that look stuck down.
             Deactivate += (s, e) => kbTab.ClearPressed();
@@ -495,7 +495,7 @@ namespace FenraLio {
             add(Theme.CreateLabel("DrameTec 1.2.0  ·  obrizo", Theme.Base), 6);
             add(Theme.CreateLabel("Yalnızca kural tanımladığın tuşları dinler; hiçbir tuş vuruşunu kaydetmez veya göndermez.", null, Theme.Muted), 16);
             var un = Theme.Btn("DrameTec'u kaldır…", false);
-            un.Click += (s, e) => Program.Uninstall(false);
+            un.Click += (s, e) => { if (Program.Uninstall(false)) { reallyExit = true; Close(); } };
             add(un, 6);
 
             return p;

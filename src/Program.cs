@@ -30,12 +30,13 @@ namespace FenraLio {
             }
         }
 
-        public static void Uninstall(bool silent) {
+        // Returns whether it was removed; the caller then ends the program as the tray's "Çıkış" does.
+        public static bool Uninstall(bool silent) {
             if (!silent && MessageBox.Show("DrameTec kaldırılsın mı? Kısayollarınız ve ayarlarınız silinir.", "DrameTec",
-                MessageBoxButtons.YesNo) != DialogResult.Yes) return;
+                MessageBoxButtons.YesNo) != DialogResult.Yes) return false;
             SetStartup(false);
             if (Directory.Exists(Settings.Dir)) Directory.Delete(Settings.Dir, true);
-            ExitApp();
+            return true;
         }
 
         public static void ExitApp() {

@@ -146,6 +146,19 @@ public class MainFormTests {
     }
 
     [Fact]
+    public void TheKlavyeTabLightsModifiersAndKeysPressedWithThem() {
+        Helpers.FreshSettings();
+        using (var form = new MainForm()) {
+            var tabs = Helpers.Find<TabControl>(form, t => true);
+            tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == "Klavye");
+            Helpers.KeyDown(form, Keys.ControlKey | Keys.Control);
+            Helpers.KeyDown(form, Keys.K | Keys.Control);
+            foreach (int vk in new[] { 0x11, 'K' })
+                Assert.Equal(Theme.Accent, Helpers.Find<Label>(form, l => l.Tag is int && (int)l.Tag == vk).BackColor);
+        }
+    }
+
+    [Fact]
     public void TheCopilotTabSavesTheChosenAction() {
         Helpers.FreshSettings();
         using (var form = new MainForm()) {
