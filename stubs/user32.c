@@ -75,9 +75,11 @@ static void *reader(void *arg) {
             if (sscanf(line, "%255s", word) != 1) continue;
             char *rest = line + strspn(line, " \t") + strlen(word);
             unsigned vk = (unsigned)strtoul(rest, NULL, 0);
-            unsigned key[2] = { vk, !strcmp(word, "down") };
-            pthread_t t;
-            if ((key[1] || !strcmp(word, "up")) && !pthread_create(&t, NULL, key_thread, key)) pthread_join(t, NULL);
+            if (!strcmp(word, "down") || !strcmp(word, "up")) {
+                unsigned key[2] = { vk, !strcmp(word, "down") };
+                pthread_t t;
+                if (!pthread_create(&t, NULL, key_thread, key)) pthread_join(t, NULL);
+            }
         }
         fclose(f);
     }
