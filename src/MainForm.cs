@@ -466,7 +466,8 @@ namespace FenraLio {
                     // Settings are saved first, so the exported copy matches what is currently in
                     // memory.
                     SaveSettings();
-                    File.Copy(Path.Combine(Settings.Dir, "ayarlar.json"), d.FileName, true);
+                    try { File.Copy(Path.Combine(Settings.Dir, "ayarlar.json"), d.FileName, true); }
+                    catch (Exception ex) { MessageBox.Show(this, "Dışa aktarılamadı: " + ex.Message, "DrameTec"); }
                 }
             };
             import.Click += (s, e) => {

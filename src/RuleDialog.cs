@@ -45,9 +45,11 @@ namespace FenraLio
             add(cr, 12);
             // Lists the names of processes that have a main window, without duplicates and sorted.
             // Reading MainWindowHandle can throw for some processes, and those are skipped.
-            foreach (string name in Process.GetProcesses().Where(delegate(Process p) { try { return p.MainWindowHandle != IntPtr.Zero; } catch { return false; } })
+            Process[] procs = Process.GetProcesses();
+            foreach (string name in procs.Where(delegate(Process p) { try { return p.MainWindowHandle != IntPtr.Zero; } catch { return false; } })
                 .Select(delegate(Process p) { return p.ProcessName; }).Distinct().OrderBy(delegate(string n) { return n; }))
                 app.Items.Add(name);
+            foreach (Process p in procs) p.Dispose();
             add(action, 4);
             add(Theme.CreateLabel("Not (isteğe bağlı):", null), 2);
             add(note, 16);
@@ -118,11 +120,12 @@ namespace FenraLio
             rule.Note = note.Text.Trim();
             string err = action.StoreRule(rule);
             if (err != null) { MessageBox.Show(this, err, Text); return; }
-            // A duplicate means the same key, modifiers, condition and app name on a different Id.
-            // A null stored AppName counts as empty. The user may still save after confirming.
+            // A duplicate means the same key, modifiers and condition on a different Id, and for the
+            // per-app condition the same app name. A null stored AppName counts as empty. The user
+            // may still save after confirming.
             if (Engine.S.Rules.Any(delegate(Rule x)
             {
-                return x.Id != rule.Id && x.Vk == rule.Vk && x.Mods == rule.Mods && x.Condition == rule.Condition && (x.AppName ?? "") == rule.AppName;
+                return x.Id != rule.Id && x.Vk == rule.Vk && x.Mods == rule.Mods && x.Condition == rule.Condition && (rule.Condition != "uygulama" || (x.AppName ?? "") == rule.AppName);
             })
                 && MessageBox.Show(this, "Bu kısayol için zaten bir kuralınız var. Yine de eklensin mi?\n(Listede üstteki çalışır.)", Text, MessageBoxButtons.YesNo) != DialogResult.Yes)
                 return;

@@ -142,6 +142,7 @@ namespace FenraLio {
             {".",190},{"Nokta",190},{",",188},{"Virgül",188},{"Plus",187},{"+",187},{"-",189},{"Home",36},{"End",35},{"Insert",45},
             {"Geri Sil",8},{"Backspace",8},{"Menü",93},{"Page Up",33},{"Page Down",34},{"Caps Lock",20},
             {"Sessiz",173},{"Ses -",174},{"Ses +",175},{"Oynat/Duraklat",179},
+            {"Ş",186},{"Ö",191},{"\"",192},{"Ğ",219},{"Ç",220},{"Ü",221},{"İ",222},{"<",226},
         };
         /// <summary>
         /// Any segment except the last that is not Ctrl, Alt, Shift or Win is ignored. A last
@@ -161,7 +162,8 @@ namespace FenraLio {
             for (int i = 0; i < parts.Length; i++) {
                 string p = parts[i].Trim();
                 if (i < parts.Length - 1) {
-                    if (p == "Ctrl") mods |= 1; else if (p == "Alt") mods |= 2; else if (p == "Shift") mods |= 4; else if (p == "Win") mods |= 8;
+                    p = p.ToLowerInvariant();
+                    if (p == "ctrl") mods |= 1; else if (p == "alt") mods |= 2; else if (p == "shift") mods |= 4; else if (p == "win") mods |= 8;
                 } else {
                     if (parse.TryGetValue(p, out v)) vk = v;
                     else if (p.Length == 1 && char.IsLetterOrDigit(p[0])) vk = char.ToUpperInvariant(p[0]);
