@@ -36,9 +36,9 @@ namespace FenraLio
             items.Add(new KeyValuePair<string, string>("metin", "Metin yaz"));
             items.Add(new KeyValuePair<string, string>("engelle", "Hiçbir şey yapma (tuşu kapat)"));
             foreach (var it in items) type.Items.Add(it.Value);
-            // Layout2 runs on every selection change. That includes the SelectedIndex = 0 set
+            // LayoutBody runs on every selection change. That includes the SelectedIndex = 0 set
             // below, which fills body for the first time.
-            type.SelectedIndexChanged += (s, e) => Layout2();
+            type.SelectedIndexChanged += (s, e) => LayoutBody();
 
             Controls.Add(Theme.CreateLabel("Ne yapsın?", Theme.Bold));
             // The label is the first control added, so Controls[0] is that label.
@@ -47,13 +47,13 @@ namespace FenraLio
             Controls.Add(type);
             body.Location = new Point(0, 64);
             Controls.Add(body);
-            // This is set after body is added, so the Layout2 call it triggers has a parent to
+            // This is set after body is added, so the LayoutBody call it triggers has a parent to
             // fill.
             type.SelectedIndex = 0;
         }
 
         /// <summary>
-        /// With nothing selected this falls back to "tus". StoreRule and Layout2 then behave as if
+        /// With nothing selected this falls back to "tus". StoreRule and LayoutBody then behave as if
         /// "send another shortcut" were chosen.
         /// </summary>
         string Key { get { return type.SelectedIndex >= 0 ? items[type.SelectedIndex].Key : "tus"; } }
@@ -62,7 +62,7 @@ namespace FenraLio
         /// Rebuilds body for the selected action. The input controls are fields, so what the user
         /// typed survives switching back and forth.
         /// </summary>
-        void Layout2()
+        void LayoutBody()
         {
             body.Controls.Clear();
             int y = 0;
@@ -149,9 +149,9 @@ namespace FenraLio
             url.Text = r.ActionType == "web" ? r.Path : "";
             args.Text = r.Args ?? "";
             text.Text = r.Text ?? "";
-            // Layout2 is called even when the index did not change, because then
+            // LayoutBody is called even when the index did not change, because then
             // SelectedIndexChanged would not fire.
-            Layout2();
+            LayoutBody();
         }
 
         /// <summary>Hatalıysa hata mesajı döner.</summary>

@@ -67,7 +67,7 @@ namespace FenraLio {
             editRule(r ?? new Rule { Vk = vk }, r == null);
         }
 
-        void Paint2() {
+        void PaintKeys() {
             foreach (var l in keys) {
                 int vk = (int)l.Tag;
                 bool down = pressed.Contains(vk);
@@ -80,15 +80,15 @@ namespace FenraLio {
             used.Clear();
             foreach (var r in Engine.S.Rules) if (r.Enabled) used.Add(r.Vk);
             used.Add(Keys2.VK_F23);
-            Paint2();
+            PaintKeys();
         }
 
         public void KeyEvent(int vk, bool down) {
             if (down) pressed.Add(vk); else pressed.Remove(vk);
-            Paint2();
+            PaintKeys();
         }
 
-        public void ClearPressed() { pressed.Clear(); Paint2(); }
+        public void ClearPressed() { pressed.Clear(); PaintKeys(); }
 
         public void Flash(int vk) {
             // The engine may report the Copilot key from another thread than the window's.
