@@ -63,7 +63,7 @@ namespace FenraLio {
             Deactivate += (s, e) => kbTab.ClearPressed();
             // This callback is raised by the engine, and the flash only happens when the window is
             // visible and the keyboard tab is in front; otherwise the press is ignored here.
-            Engine.CopilotPressed = () => { if (Visible && tabs.SelectedTab == kbTab) kbTab.Flash(134); };
+            Engine.CopilotPressed = () => { if (Visible && tabs.SelectedTab == kbTab) kbTab.Flash(Keys2.VK_F23); };
             tabs.TabPages.Add(BuildWindows());
             tabs.TabPages.Add(BuildSettings());
 

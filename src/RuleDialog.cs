@@ -88,8 +88,8 @@ namespace FenraLio
                 int vk, mods;
                 return Keys2.Parse(w.Combo, out vk, out mods) && vk == key.Vk && mods == key.Mods;
             }).ToList();
-            // VK 134 is routed to the Copilot tab and takes priority over any catalog matches.
-            if (key.Vk == 134)
+            // The Copilot key is routed to the Copilot tab and takes priority over any catalog matches.
+            if (key.Vk == Keys2.VK_F23)
             {
                 info.Text = "Copilot tuşunu 'Copilot Tuşu' sekmesinden ayarlayın."; return;
             }
@@ -110,7 +110,7 @@ namespace FenraLio
         void Save()
         {
             if (key.Vk == 0) { MessageBox.Show(this, "Önce tuş birleşimini seçin.", Text); return; }
-            if (key.Vk == 134) { MessageBox.Show(this, "Copilot tuşunu 'Copilot Tuşu' sekmesinden ayarlayın.", Text); return; }
+            if (key.Vk == Keys2.VK_F23) { MessageBox.Show(this, "Copilot tuşunu 'Copilot Tuşu' sekmesinden ayarlayın.", Text); return; }
             // The app name is required only for the per-app condition. For other conditions it is
             // still stored, trimmed.
             if (cond.SelectedIndex == 2 && app.Text.Trim() == "") { MessageBox.Show(this, "Uygulama adını seçin veya yazın (ör. chrome).", Text); return; }

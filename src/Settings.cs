@@ -126,10 +126,10 @@ namespace FenraLio {
             if (vk == 0) return "";
             if (vk == VK_F23) return "Copilot tuşu";
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            if ((mods & 8) != 0) sb.Append("Win+");
-            if ((mods & 1) != 0) sb.Append("Ctrl+");
-            if ((mods & 2) != 0) sb.Append("Alt+");
-            if ((mods & 4) != 0) sb.Append("Shift+");
+            if ((mods & Modifiers.Win) != 0) sb.Append("Win+");
+            if ((mods & Modifiers.Ctrl) != 0) sb.Append("Ctrl+");
+            if ((mods & Modifiers.Alt) != 0) sb.Append("Alt+");
+            if ((mods & Modifiers.Shift) != 0) sb.Append("Shift+");
             sb.Append(KeyName(vk));
             return sb.ToString();
         }
@@ -163,7 +163,7 @@ namespace FenraLio {
                 string p = parts[i].Trim();
                 if (i < parts.Length - 1) {
                     p = p.ToLowerInvariant();
-                    if (p == "ctrl") mods |= 1; else if (p == "alt") mods |= 2; else if (p == "shift") mods |= 4; else if (p == "win") mods |= 8;
+                    if (p == "ctrl") mods |= Modifiers.Ctrl; else if (p == "alt") mods |= Modifiers.Alt; else if (p == "shift") mods |= Modifiers.Shift; else if (p == "win") mods |= Modifiers.Win;
                 } else {
                     if (parse.TryGetValue(p, out v)) vk = v;
                     else if (p.Length == 1 && char.IsLetterOrDigit(p[0])) vk = char.ToUpperInvariant(p[0]);
