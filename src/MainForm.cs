@@ -48,9 +48,7 @@ namespace FenraLio {
 
             tabs = new TabControl { Dock = DockStyle.Fill, Font = Theme.Base, Padding = new Point(14, 6) };
             tabs.TabPages.Add(BuildCopilot());
-            kbTab = new KeyboardTab(
-                new Action<Rule, bool>((r, n) => { EditRule(r, n); }),
-                new Action(() => { tabs.SelectedIndex = 0; }));
+            kbTab = new KeyboardTab(EditRule, () => { tabs.SelectedIndex = 0; });
             tabs.TabPages.Add(kbTab);
             tabs.TabPages.Add(BuildRules());
             KeyPreview = true;
