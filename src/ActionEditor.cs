@@ -56,7 +56,7 @@ namespace FenraLio
         /// With nothing selected this falls back to "tus". StoreRule and LayoutBody then behave as if
         /// "send another shortcut" were chosen.
         /// </summary>
-        string Key { get { return type.SelectedIndex >= 0 ? items[type.SelectedIndex].Key : "tus"; } }
+        string ActionType { get { return type.SelectedIndex >= 0 ? items[type.SelectedIndex].Key : "tus"; } }
 
         /// <summary>
         /// Rebuilds body for the selected action. The input controls are fields, so what the user
@@ -69,7 +69,7 @@ namespace FenraLio
             // Each added control goes below the previous one with a 6 px gap. Example: a 20 px
             // label at y=0 puts the next control at y=26.
             Action<Control> add = (c) => { c.Location = new Point(0, y); body.Controls.Add(c); y += c.Height + 6; };
-            switch (Key)
+            switch (ActionType)
             {
                 case "claude":
                     add(Theme.CreateLabel("Claude masaüstü uygulaması açıkken hızlı giriş kutusu açılır.\nClaude ayarlarında Ctrl+Alt+Boşluk kısayolu açık olmalı.", null, Theme.Muted));
@@ -86,19 +86,19 @@ namespace FenraLio
                     add(Theme.CreateLabel("Açılacak program, dosya veya klasör:", null));
                     var row = new FlowLayoutPanel { Width = 600, Height = 34, WrapContents = false };
                     row.Controls.Add(path);
-                    var b1 = Theme.Btn("Dosya…", false);
-                    b1.Click += delegate
+                    var pickFile = Theme.Btn("Dosya…", false);
+                    pickFile.Click += delegate
                     {
                         using (OpenFileDialog dlg = new OpenFileDialog { Filter = "Programlar|*.exe;*.lnk;*.bat;*.cmd|Tüm dosyalar|*.*" })
                             if (dlg.ShowDialog() == DialogResult.OK) path.Text = dlg.FileName;
                     };
-                    var b2 = Theme.Btn("Klasör…", false);
-                    b2.Click += delegate
+                    var pickFolder = Theme.Btn("Klasör…", false);
+                    pickFolder.Click += delegate
                     {
                         using (FolderBrowserDialog dlg = new FolderBrowserDialog())
                             if (dlg.ShowDialog() == DialogResult.OK) path.Text = dlg.SelectedPath;
                     };
-                    row.Controls.Add(b1); row.Controls.Add(b2);
+                    row.Controls.Add(pickFile); row.Controls.Add(pickFolder);
                     add(row);
                     var quick = new FlowLayoutPanel { Width = 600, Height = 32, WrapContents = false };
                     quick.Controls.Add(new Label { Text = "Hazır:", AutoSize = true, Padding = new Padding(0, 6, 0, 0) });
@@ -159,8 +159,8 @@ namespace FenraLio
         {
             // Only the fields of the chosen action are written. Values of other actions stay on
             // the rule untouched.
-            r.ActionType = Key;
-            switch (Key)
+            r.ActionType = ActionType;
+            switch (ActionType)
             {
                 case "tus":
                     if (target.Vk == 0) return "Gönderilecek kısayolu seçin.";

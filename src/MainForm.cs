@@ -455,7 +455,7 @@ namespace FenraLio {
             add(updStatus, 24);
 
             add(Theme.CreateLabel("Yedek", Theme.Big), 10);
-            var row2 = new FlowLayoutPanel { Width = 700, Height = 40, WrapContents = false };
+            var backupRow = new FlowLayoutPanel { Width = 700, Height = 40, WrapContents = false };
             var export = Theme.Btn("Ayarları dışa aktar…", false);
             var import = Theme.Btn("İçe aktar…", false);
             export.Click += (s, e) => {
@@ -473,21 +473,21 @@ namespace FenraLio {
                     if (d.ShowDialog(this) != DialogResult.OK) return;
                     try {
                         var json = File.ReadAllText(d.FileName);
-                        var s2 = new JavaScriptSerializer().Deserialize<Settings>(json);
+                        var imported = new JavaScriptSerializer().Deserialize<Settings>(json);
                         // A file that is not a Settings object, or that has no rule list, is
                         // rejected, and the current settings stay in place.
-                        if (s2 == null || s2.Rules == null) throw new Exception("Dosya tanınmadı.");
+                        if (imported == null || imported.Rules == null) throw new Exception("Dosya tanınmadı.");
                         // A backup without a Copilot rule keeps the current one, so code that
                         // reads Engine.S.Copilot always finds a value.
-                        if (s2.Copilot == null) s2.Copilot = Engine.S.Copilot;
-                        Engine.S = s2;
+                        if (imported.Copilot == null) imported.Copilot = Engine.S.Copilot;
+                        Engine.S = imported;
                         SaveSettings(); RefreshAll();
-                        MessageBox.Show(this, s2.Rules.Count + " kural içe aktarıldı.", "DrameTec");
+                        MessageBox.Show(this, imported.Rules.Count + " kural içe aktarıldı.", "DrameTec");
                     } catch (Exception ex) { MessageBox.Show(this, "İçe aktarılamadı: " + ex.Message, "DrameTec"); }
                 }
             };
-            row2.Controls.Add(export); row2.Controls.Add(import);
-            add(row2, 4);
+            backupRow.Controls.Add(export); backupRow.Controls.Add(import);
+            add(backupRow, 4);
             add(Theme.CreateLabel("Format atmadan önce dışa aktar, kurulumdan sonra içe aktar.", null, Theme.Muted), 24);
 
             add(Theme.CreateLabel("Hakkında", Theme.Big), 10);
